@@ -75,9 +75,7 @@ public class CreatingOrders : MonoBehaviour
                 // reputation instead of getting an order.
                 if (countMonstrsInRegion + 1 <= 5)
                 {
-                    // Only the first two entries of specializations can be chosen, because
-                    // Random.Range with ints excludes the upper bound.
-                    int specialization = specializations[Random.Range(0, 2)];
+                    int specialization = specializations[Random.Range(0, specializations.Length)];
                     if (area.transform.childCount == 0)
                     {
                         var newOrder = Instantiate(order, Vector2.zero, Quaternion.identity, area.transform);
@@ -99,6 +97,7 @@ public class CreatingOrders : MonoBehaviour
                             {
                                 var newOrder = Instantiate(order, Vector2.zero, Quaternion.identity, area.transform);
                                 newOrder.GetComponent<Order>().Creating(specialization);
+                                break;
                             }
                             else if(countMonstrsInRegion > 5 && j == area.transform.childCount - 1)
                             {

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A region's lock; DeckOfCards holds them.
+/// </summary>
+public class Lock : MonoBehaviour
+{
+}
