@@ -57,7 +57,7 @@ public class GameTests
     // stays in the hand.
     private static CardStat Hire(out int region)
     {
-        while (true)
+        for (int game = 0; ; game++)
         {
             Run("click DeckButton");
             Run("click CardSelect/0");
@@ -67,6 +67,7 @@ public class GameTests
             {
                 return card;
             }
+            Assert.True(game < 50, "no area has an order of a dealt card's class");
             Program.Start();
         }
     }
@@ -117,7 +118,9 @@ public class GameTests
         CardStat[] dealt = Children<CardStat>("CardSelect");
         Run("click ChangeButton");
         Assert.Equal("Поменять (1)", Text("ChangeButton/Text"));
-        Assert.Equal(3, Children<CardStat>("CardSelect").Except(dealt).Count());
+        CardStat[] swapped = Children<CardStat>("CardSelect");
+        Assert.Equal(3, swapped.Length);
+        Assert.Empty(swapped.Intersect(dealt));
         Run("click ChangeButton");
         dealt = Children<CardStat>("CardSelect");
         Run("click ChangeButton");
