@@ -163,20 +163,17 @@ public class DragNDrop : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
         }
         isDragging = false;
 
-        // The position is always restored first; if a slot has already reparented the card, its
-        // own placement stays in effect.
-        transform.localPosition = pos;
-
         _canvasGroup.blocksRaycasts = true;
 
         _rectTransform.transform.localScale = new Vector3(lastScale, lastScale, lastScale);
 
         // If the card is still on the canvas, no slot accepted the drop, so it goes back to its
-        // saved parent.
+        // saved parent and position; a slot that took it keeps its own placement.
         if (_rectTransform.parent == _mainCanvas.transform)
         {
             transform.SetParent(parent);
-            _rectTransform.transform.localScale = new Vector3(1, 1, 1);
+            transform.localPosition = pos;
+            _rectTransform.transform.localScale = new Vector3(lastScale, lastScale, lastScale);
         }
     }
     //Выбор каоты из выпавших

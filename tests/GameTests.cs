@@ -149,10 +149,14 @@ public class GameTests
         Assert.Equal(1.8f, card.transform.localScale.x);
         Run("exit Cards/0");
         Assert.Equal(1f, card.transform.localScale.x);
+        // A card off the hand's centre goes back to its place, and a region centres it.
+        card.transform.localPosition = new Vector3(50, 0, 0);
         Run("drag Cards/0 -");
         Assert.Same(card, Program.Find("Cards/0"));
+        Assert.Equal(new Vector3(50, 0, 0), card.transform.localPosition);
         Run("drag Cards/0 Region1");
         Assert.Same(card, Program.Find("Region1/0"));
+        Assert.Equal(Vector3.zero, card.transform.localPosition);
         Assert.Equal("Region1", Find<Image>("Region1/0/Region").sprite.name);
         Run("drag Region1/0 Cards");
         Assert.Same(card, Program.Find("Cards/0"));
