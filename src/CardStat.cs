@@ -139,7 +139,7 @@ public class CardStat : MonoBehaviour
             if (stressResistance <= 0)
             {
                 Debug.Log("Работник выгорел");
-                var effectEnd = Instantiate(effectOut, new Vector3(gameObject.transform.position.x, transform.position.y, 0), gameObject.transform.rotation);
+                Instantiate(effectOut, new Vector3(gameObject.transform.position.x, transform.position.y, 0), gameObject.transform.rotation);
                 Destroy(this.gameObject);
                 return false;
             }

@@ -69,7 +69,7 @@ public class CreatingOrders : MonoBehaviour
                 int countMonstrsInRegion = 0;
                 for (int j = 0; j < area.transform.childCount; j++)
                 {
-                    countMonstrsInRegion += (area.transform.GetChild(j)).GetComponent<Order>().Count;
+                    countMonstrsInRegion += area.transform.GetChild(j).GetComponent<Order>().Count;
                 }
                 // A region holds at most 5 monsters in total; a full region costs minusRep
                 // reputation instead of getting an order.
@@ -87,7 +87,7 @@ public class CreatingOrders : MonoBehaviour
                         // otherwise a new order is created after the last child is checked.
                         for (int j = 0; j < area.transform.childCount; j++)
                         {
-                            Order saveOrder = (area.transform.GetChild(j)).GetComponent<Order>();
+                            Order saveOrder = area.transform.GetChild(j).GetComponent<Order>();
                             if(saveOrder.Specialization == specialization && countMonstrsInRegion <= 5)
                             {
                                 saveOrder.CreatingMonstrs(1);

@@ -19,7 +19,7 @@ public class Order : MonoBehaviour
     {
         specialization = newSpecialization;
         monstrs[specialization-1].SetActive(true);
-        countMonstrs = (monstrs[specialization - 1].transform.GetChild(0)).GetComponent<TextMeshProUGUI>();
+        countMonstrs = monstrs[specialization - 1].transform.GetChild(0).GetComponent<TextMeshProUGUI>();
         count = 1;
         countMonstrs.text = Convert.ToString(count);
     }
@@ -46,7 +46,7 @@ public class Order : MonoBehaviour
         {     
             Destroy(this.gameObject);
         }      
-        var effectEnd = Instantiate(effectExecute, gameObject.transform.position, gameObject.transform.rotation);
+        Instantiate(effectExecute, gameObject.transform.position, gameObject.transform.rotation);
         countMonstrs.text = Convert.ToString(count);        
     }
 
