@@ -182,7 +182,7 @@ public class CardSelect : MonoBehaviour
             // set here. rangeSolary needs at least 3 entries.
             card.GetComponent<CardStat>().SettingValues(classes[i], strongs[i], rangeSolary[strongs[i]-1]);
             card.GetComponent<DragNDrop>().cardSelect = this.gameObject;
-            Instantiate(card, new Vector2(0f, 0f), Quaternion.identity, this.transform);
+            Instantiate(card, Vector2.zero, Quaternion.identity, this.transform);
         }
     }
     

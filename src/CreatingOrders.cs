@@ -123,7 +123,7 @@ public class CreatingOrders : MonoBehaviour
             for (byte i = 0; i < areas.Length; i++)
             {
                 outgoingNumbers[i].CreatingNumber(countCreatingOrders[i], false, true);
-                countCreatingOrders[i] = new byte();
+                countCreatingOrders[i] = 0;
             }
             // Counts only successful calls, and this count is what drives the stepChange switch.
             steps++;

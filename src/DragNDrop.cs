@@ -185,7 +185,7 @@ public class DragNDrop : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
         {
            // Moves the card into a sibling named "Cards" of the panel and closes the selection.
            transform.SetParent(transform.parent.parent.Find("Cards"));
-            _rectTransform.transform.localScale = new Vector3(1, 1, 1);
+            _rectTransform.transform.localScale = Vector3.one;
             cardSelect.SetActive(false);
         }
     }
