@@ -204,12 +204,12 @@ public class CardSelect : MonoBehaviour
     private void CreateTwoPlusOnePattern(int[] classes)
     {
         int baseClass = Random.Range(1, 4);
-        int repeatedClass = baseClass;
+        int singleClass = baseClass;
 
         // Rerolls until the odd card's class differs from the pair's class.
-        while (repeatedClass == baseClass)
+        while (singleClass == baseClass)
         {
-            repeatedClass = Random.Range(1, 4);
+            singleClass = Random.Range(1, 4);
         }
 
         int singleCardIndex = Random.Range(0, 3);
@@ -218,7 +218,7 @@ public class CardSelect : MonoBehaviour
         {
             if (i == singleCardIndex)
             {
-                classes[i] = repeatedClass;
+                classes[i] = singleClass;
             }
             else
             {
