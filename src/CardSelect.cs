@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 
@@ -70,7 +71,7 @@ public class CardSelect : MonoBehaviour
             int currentClass = Random.Range(1, 4);
 
             // Проверяем классы, которые не выпадали 2+ раза
-            System.Collections.Generic.List<int> necessaryClasses = new System.Collections.Generic.List<int>();
+            List<int> necessaryClasses = new List<int>();
             for (int k = 0; k < 3; k++)
             {
                 if (classMissingTurns[k] >= 2)

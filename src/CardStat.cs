@@ -41,8 +41,8 @@ public class CardStat : MonoBehaviour
     private OutgoingNumbers outgoingNumbers;
     [SerializeField]
     private Image image;
-    [SpaceAttribute(15)]
-    [HeaderAttribute("Параметры оппонента")]
+    [Space(15)]
+    [Header("Параметры оппонента")]
     [SerializeField]
     private int levelEnemy;
     [SerializeField]
